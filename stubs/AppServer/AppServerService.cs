@@ -23,7 +23,7 @@ namespace AppServer
         {
             ServiceHost host = new ServiceHost(typeof(AppServerService));
             ServiceEndpoint endpoint = host.AddServiceEndpoint(typeof(IAppServerService),
-                new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/");
+                new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + puerto + "/");
             SerializadorTiposConocidos.Aplicar(endpoint.Contract);
             host.Open();
             return host;

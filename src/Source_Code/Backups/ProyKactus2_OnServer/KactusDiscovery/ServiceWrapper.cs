@@ -15,7 +15,7 @@ namespace KactusDiscovery
 
         public ServiceWrapper(String valueA, String valueB)
         {
-            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport),
                 new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/"));
             SerializadorTiposConocidos.Aplicar(factory.Endpoint.Contract);
             Channel = factory.CreateChannel();
