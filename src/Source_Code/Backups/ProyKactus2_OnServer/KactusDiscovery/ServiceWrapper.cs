@@ -7,16 +7,16 @@ using System.ServiceModel.Description;
 namespace KactusDiscovery
 {
     /// <summary>
-    /// Canal WCF hacia el servidor de aplicaciones Kactus: valueA es el nombre del servidor y valueB su puerto.
+    /// Canal WCF hacia el servidor de aplicaciones Kactus, en net.tcp://servidor:puerto/.
     /// </summary>
     public class ServiceWrapper<T>
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(String valueA, String valueB)
+        public ServiceWrapper(String pStServidor, String pStPuerto)
         {
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport),
-                new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/"));
+                new EndpointAddress("net.tcp://" + pStServidor + ":" + pStPuerto + "/"));
             SerializadorTiposConocidos.Aplicar(factory.Endpoint.Contract);
             Channel = factory.CreateChannel();
         }
