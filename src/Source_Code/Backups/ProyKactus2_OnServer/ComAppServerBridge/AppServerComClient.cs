@@ -486,8 +486,7 @@ namespace ComAppServerBridge
             {
                 Object[] arrItem = (Object[])pDataIN;
 
-                int iRetorno = com.GenerarRMT(arrItem);
-                return iRetorno;
+                return com.GenerarRMT(arrItem);
             }
             catch (System.ServiceModel.FaultException KactusEx)
             {
